@@ -555,6 +555,7 @@ namespace AlbumDownloader
             this.lsvDownload.UseCompatibleStateImageBehavior = false;
             this.lsvDownload.View = System.Windows.Forms.View.Details;
             this.lsvDownload.DoubleClick += new System.EventHandler(this.lsvDownload_DoubleClick);
+            this.lsvDownload.ContextMenuStrip = this.popUpContextMenu;
             // 
             // chCheckBox
             // 
@@ -769,7 +770,6 @@ namespace AlbumDownloader
             // 
             // btnFilterNhacSo
             // 
-            this.btnFilterNhacSo.Enabled = false;
             this.btnFilterNhacSo.Image = global::AlbumDownloader.Properties.Resources.nhacso;
             this.btnFilterNhacSo.Name = "btnFilterNhacSo";
             this.btnFilterNhacSo.Size = new System.Drawing.Size(146, 22);
@@ -913,7 +913,6 @@ namespace AlbumDownloader
             // 
             // btnLogin
             // 
-            this.btnLogin.Enabled = false;
             this.btnLogin.Image = global::AlbumDownloader.Properties.Resources.login;
             this.btnLogin.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.btnLogin.Name = "btnLogin";
@@ -923,7 +922,6 @@ namespace AlbumDownloader
             // 
             // btnRegister
             // 
-            this.btnRegister.Enabled = false;
             this.btnRegister.Image = Resources.Author;
             this.btnRegister.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.btnRegister.Name = "btnRegister";
@@ -965,6 +963,7 @@ namespace AlbumDownloader
             this.toolStripDropDownButton1.Name = "toolStripDropDownButton1";
             this.toolStripDropDownButton1.Size = new System.Drawing.Size(130, 22);
             this.toolStripDropDownButton1.Text = "Hỗ trợ trang nhạc";
+            this.toolStripDropDownButton1.Click += new System.EventHandler(this.supportMenuItem_Click);
             // 
             // nhaccuatui
             // 

@@ -12,7 +12,6 @@ using AlbumDownloader.App.SingleInstancing;
 using AlbumDownloader.App.UI;
 using AlbumDownloader.Code;
 using AlbumDownloader.Core;
-using AlbumDownloader.Core.Native;
 using AlbumDownloader.Core.UI;
 using AlbumDownloader.Extension.Music;
 using AlbumDownloader.Extension.Music.Entities;
@@ -39,7 +38,6 @@ namespace AlbumDownloader
         /// </summary>
         private Thread musicReaderThread;
 
-        private FileDownloader downloader = new FileDownloader();
         /// <summary>
         /// listAlbums backs AlbumSearch, listSongs backs SongSearch, and lstSearchAlbums backs
         /// FilterAlbums. listSongs and lstSearchAlbums are appended from worker threads.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using AlbumDownloader.Core.Common;
-using AlbumDownloader.Core.EventArg;
 using AlbumDownloader.Core;
 using System.Net.Cache;
 using AlbumDownloader.Extension.Music.Entities;
@@ -33,6 +32,11 @@ namespace AlbumDownloader.Extension.Music.Impl
         /// <param name="keyword"></param>
         /// <returns></returns>
         protected abstract List<Album> SearchAlbum(String keyword);
+        /// <summary>
+        /// Read the site's new albums page
+        /// </summary>
+        /// <returns></returns>
+        protected abstract List<Album> SearchLatestAlbums();
         
         /// <summary>
         /// Create Web Stream to Request Server   
@@ -89,6 +93,11 @@ namespace AlbumDownloader.Extension.Music.Impl
         public List<Album> Search(String keyword)
         {
             return SearchAlbum(keyword);
+        }
+
+        public List<Album> LatestAlbums()
+        {
+            return SearchLatestAlbums();
         }
     }
 }

@@ -197,6 +197,12 @@ namespace AlbumDownloader.Extension.Music.Impl
                  tmp = GetAlbumWithPaging(doc);
             return tmp;
         }
+        protected override List<Album> SearchLatestAlbums()
+        {
+            HtmlDocument doc = new HtmlDocument();
+            doc.LoadHtml(GetPageData(ResourceLocation.FromURL("http://chiasenhac.com/album-moi.html")));
+            return GetAlbumWithPaging(doc);
+        }
         private List<Album> GetAlbumWithPaging(HtmlDocument doc)
         {
             List<Album> tmp = new List<Album>();

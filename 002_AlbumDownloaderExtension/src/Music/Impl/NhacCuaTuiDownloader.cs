@@ -150,6 +150,13 @@ namespace AlbumDownloader.Extension.Music.Impl
             return album;
         }
 
+        protected override List<Album> SearchLatestAlbums()
+        {
+            HtmlDocument doc = new HtmlDocument();
+            doc.LoadHtml(GetPageData(ResourceLocation.FromURL("http://www.nhaccuatui.com/playlist/moi-nhat.html")));
+            return this.SearchWithPaging(doc);
+        }
+
         private List<Album> SearchWithPaging(HtmlDocument doc)
         {
             List<Album> albums = new List<Album>();

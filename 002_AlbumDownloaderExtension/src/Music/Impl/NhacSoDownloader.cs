@@ -173,6 +173,13 @@ namespace AlbumDownloader.Extension.Music.Impl
             
         }
 
+        protected override List<Album> SearchLatestAlbums()
+        {
+            HtmlDocument doc = new HtmlDocument();
+            doc.LoadHtml(GetPageData(ResourceLocation.FromURL("http://nhacso.net/album-moi.html")));
+            return this.GetAlbum(doc);
+        }
+
         private List<Album> GetAlbumWithPaging(string keyword)
         {
             List<Album> albums = new List<Album>();

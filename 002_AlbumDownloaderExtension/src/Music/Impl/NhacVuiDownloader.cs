@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Cache;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Web;
 using System.Xml;
@@ -24,7 +23,7 @@ namespace AlbumDownloader.Extension.Music.Impl
         /// which must start with a word character and may go on with word characters, hyphens or
         /// '|'.
         /// </summary>
-        public const string UrlPattern = @"(?:[Nn][Hh][Ac][Cc]\.[Vv][Uu][Ii]\.[Vv][Nn]/)(\w[\w|-]*)";
+        public const string UrlPattern = @"(?:[Nn][Hh][Aa][Cc]\.[Vv][Uu][Ii]\.[Vv][Nn]/)(\w[\w|-]*)";
 
         protected override Album GetAlbumInfo(string url, string pageData)
         {
@@ -215,6 +214,13 @@ namespace AlbumDownloader.Extension.Music.Impl
             result.AddRange(GetAlbumWithPaging(keyword));
             result.AddRange(GetPlaylistWithPaging(keyword));
             return result;
+        }
+
+        protected override List<Album> SearchLatestAlbums()
+        {
+            HtmlDocument doc = new HtmlDocument();
+            doc.LoadHtml(GetPageData(ResourceLocation.FromURL("http://hcm.nhac.vui.vn/album-moi.html")));
+            return GetAlbum(doc);
         }
 
         private List<Album> GetAlbumWithPaging(string keyword)

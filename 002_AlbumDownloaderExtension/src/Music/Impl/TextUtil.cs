@@ -205,9 +205,10 @@ namespace AlbumDownloader.Extension.Music.Impl
         /// </summary>
         /// <param name="albumName">Name of the album.</param>
         /// <param name="songTitle">The song title.</param>
+        /// <param name="songSinger">The song singer, not part of the path.</param>
         /// <param name="songUrl">The song URL.</param>
         /// <returns>The loca path</returns>
-        public static string BuildLocalFolder(string albumName, string songTitle, string songUrl)
+        public static string BuildLocalFolder(string albumName, string songTitle, string songSinger, string songUrl)
         {
             string localFolder = string.Empty;
            
