@@ -242,7 +242,7 @@ namespace StandIn
             stream.Write(head, 0, head.Length);
             if (req.Method != "HEAD")
             {
-                // Song files come at about 800 KB/s, as over a real line, so a download or a
+                // Song files come at about 400 KB/s, as over a real line, so a download or a
                 // stream is seen while it runs; pages come at once.
                 int chunk = resp.ContentType == "audio/mpeg" ? 16384 : resp.Body.Length;
                 for (int sent = 0; sent < resp.Body.Length; sent += chunk)
@@ -250,7 +250,7 @@ namespace StandIn
                     stream.Write(resp.Body, sent, Math.Min(chunk, resp.Body.Length - sent));
                     if (chunk < resp.Body.Length)
                     {
-                        Thread.Sleep(20);
+                        Thread.Sleep(40);
                     }
                 }
             }

@@ -24,16 +24,26 @@ namespace AlbumDownloader.Tests
         [Fact]
         public void BuildLocalFolder_FollowsTheFolderSettings()
         {
-            AlbumDownloader.Core.Settings.Default.DownloadFolder = @"D:\Music";
-            Settings.Default.IsSplitFolder = true;
-            Settings.Default.IsVietFolder = false;
-            Assert.Equal(@"D:\Music\Tinh ca mua dong\Dem dong.mp3", TextUtil.BuildLocalFolder("Tình ca: mùa đông", "Đêm đông?", "Hà Anh", "http://nhacso.net/nghe/dem-dong.mp3"));
+            string folder = AlbumDownloader.Core.Settings.Default.DownloadFolder;
+            try
+            {
+                AlbumDownloader.Core.Settings.Default.DownloadFolder = @"D:\Music";
+                Settings.Default.IsSplitFolder = true;
+                Settings.Default.IsVietFolder = false;
+                Assert.Equal(@"D:\Music\Tinh ca mua dong\Dem dong.mp3", TextUtil.BuildLocalFolder("Tình ca: mùa đông", "Đêm đông?", "Hà Anh", "http://nhacso.net/nghe/dem-dong.mp3"));
 
-            Settings.Default.IsVietFolder = true;
-            Assert.Equal(@"D:\Music\Tình ca mùa đông\Đêm đông.mp3", TextUtil.BuildLocalFolder("Tình ca/ mùa đông", "Đêm đông", "Hà Anh", "http://nhacso.net/nghe/dem-dong.mp3"));
+                Settings.Default.IsVietFolder = true;
+                Assert.Equal(@"D:\Music\Tình ca mùa đông\Đêm đông.mp3", TextUtil.BuildLocalFolder("Tình ca/ mùa đông", "Đêm đông", "Hà Anh", "http://nhacso.net/nghe/dem-dong.mp3"));
 
-            Settings.Default.IsSplitFolder = false;
-            Assert.Equal(@"D:\Music\Đêm đông.mp3", TextUtil.BuildLocalFolder("Tình ca", "Đêm đông", "Hà Anh", "http://nhacso.net/nghe/dem-dong.mp3"));
+                Settings.Default.IsSplitFolder = false;
+                Assert.Equal(@"D:\Music\Đêm đông.mp3", TextUtil.BuildLocalFolder("Tình ca", "Đêm đông", "Hà Anh", "http://nhacso.net/nghe/dem-dong.mp3"));
+            }
+            finally
+            {
+                AlbumDownloader.Core.Settings.Default.DownloadFolder = folder;
+                Settings.Default.IsSplitFolder = true;
+                Settings.Default.IsVietFolder = false;
+            }
         }
     }
 }

@@ -42,6 +42,19 @@ namespace AlbumDownloader.Tests
         }
 
         /// <summary>
+        /// A folder of stubs/, found up from the test's output folder.
+        /// </summary>
+        public static string StubsFolder(string name)
+        {
+            DirectoryInfo folder = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!Directory.Exists(Path.Combine(folder.FullName, "stubs")))
+            {
+                folder = folder.Parent;
+            }
+            return Path.Combine(folder.FullName, "stubs", name);
+        }
+
+        /// <summary>
         /// The site's downloader, created as the program creates it.
         /// </summary>
         public static BaseMusicDownloader Site(string siteName)

@@ -43,7 +43,7 @@ namespace AlbumDownloader.Tests
 
         public T Field<T>(string name)
         {
-            return (T)typeof(Main).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this.Main);
+            return (T)typeof(Main).GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this.Main);
         }
 
         public T Do<T>(Func<T> func)
@@ -65,7 +65,7 @@ namespace AlbumDownloader.Tests
         }
 
         /// <summary>
-        /// Waits for a message box, presses the button of the answer and returns the message.
+        /// Waits for a message box, closes it with the answer and returns the message.
         /// </summary>
         public string Answer(DialogResult answer)
         {
@@ -74,8 +74,7 @@ namespace AlbumDownloader.Tests
             return this.Do(() =>
             {
                 string text = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
-                ((Button[])box.GetType().GetField("buttons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box))
-                    .First(b => b != null && b.DialogResult == answer).PerformClick();
+                box.DialogResult = answer;
                 return text;
             });
         }
