@@ -18,8 +18,9 @@ mono "$root/stubs/StandInServer/bin/Debug/net48/StandInServer.exe" "$port" &
 server=$!
 trap 'kill $server' EXIT
 
+# Mono's settings provider takes the defaults of user-scoped settings from applicationSettings.
 section() {
-  echo "      <section name=\"$1\" type=\"System.Configuration.ClientSettingsSection, System, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089\" allowExeDefinition=\"MachineToLocalUser\" requirePermission=\"false\" />"
+  echo "      <section name=\"$1\" type=\"System.Configuration.ClientSettingsSection, System, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089\" requirePermission=\"false\" />"
 }
 setting() {
   echo "      <setting name=\"$1\" serializeAs=\"String\"><value>$2</value></setting>"
@@ -28,7 +29,7 @@ cat > "$home/app/AlbumDownloader.exe.config" <<CONFIG
 <?xml version="1.0" encoding="utf-8"?>
 <configuration>
   <configSections>
-    <sectionGroup name="userSettings" type="System.Configuration.UserSettingsGroup, System, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089">
+    <sectionGroup name="applicationSettings" type="System.Configuration.ApplicationSettingsGroup, System, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089">
 $(section AlbumDownloader.Extension.Protocols.Settings)
 $(section AlbumDownloader.Extension.Music.Settings)
     </sectionGroup>
@@ -36,7 +37,7 @@ $(section AlbumDownloader.Extension.Music.Settings)
   <appSettings>
     <add key="AlbumServiceHost" value="http://service.example" />
   </appSettings>
-  <userSettings>
+  <applicationSettings>
     <AlbumDownloader.Extension.Protocols.Settings>
 $(setting UseProxy True)
 $(setting ProxyAddress localhost)
@@ -45,7 +46,7 @@ $(setting ProxyPort "$port")
     <AlbumDownloader.Extension.Music.Settings>
 $(setting IDMPath "$root/stubs/bin/IDMan.exe")
     </AlbumDownloader.Extension.Music.Settings>
-  </userSettings>
+  </applicationSettings>
 </configuration>
 CONFIG
 

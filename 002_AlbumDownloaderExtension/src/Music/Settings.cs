@@ -15,6 +15,18 @@ namespace AlbumDownloader.Extension.Music
         }
 
         /// <summary>
+        /// Sets every value first: Mono's provider saves a value left at its default as empty.
+        /// </summary>
+        public override void Save()
+        {
+            foreach (SettingsProperty property in this.Properties)
+            {
+                this[property.Name] = this[property.Name];
+            }
+            base.Save();
+        }
+
+        /// <summary>
         /// The chiasenhac.com account.
         /// </summary>
         [UserScopedSetting]
