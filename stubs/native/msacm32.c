@@ -236,28 +236,28 @@ uint32_t acmStreamSize(uintptr_t h, uint32_t input, uint32_t *output, uint32_t f
     return MMSYSERR_NOERROR;
 }
 
-uint32_t acmStreamPrepareHeader(uintptr_t h, StreamHeader *hdr, uint32_t flags)
+/* Clears the status bits of clear, then sets those of set. */
+static uint32_t set_header_status(uintptr_t h, StreamHeader *hdr, uint32_t clear, uint32_t set)
 {
     Stream s;
-    (void)flags;
     if (hdr == NULL)
         return MMSYSERR_INVALPARAM;
     if (!find(h, &s))
         return MMSYSERR_INVALHANDLE;
-    hdr->status = (hdr->status & ~ACMSTREAMHEADER_STATUSF_DONE) | ACMSTREAMHEADER_STATUSF_PREPARED;
+    hdr->status = (hdr->status & ~clear) | set;
     return MMSYSERR_NOERROR;
+}
+
+uint32_t acmStreamPrepareHeader(uintptr_t h, StreamHeader *hdr, uint32_t flags)
+{
+    (void)flags;
+    return set_header_status(h, hdr, ACMSTREAMHEADER_STATUSF_DONE, ACMSTREAMHEADER_STATUSF_PREPARED);
 }
 
 uint32_t acmStreamUnprepareHeader(uintptr_t h, StreamHeader *hdr, uint32_t flags)
 {
-    Stream s;
     (void)flags;
-    if (hdr == NULL)
-        return MMSYSERR_INVALPARAM;
-    if (!find(h, &s))
-        return MMSYSERR_INVALHANDLE;
-    hdr->status &= ~(ACMSTREAMHEADER_STATUSF_PREPARED | ACMSTREAMHEADER_STATUSF_INQUEUE);
-    return MMSYSERR_NOERROR;
+    return set_header_status(h, hdr, ACMSTREAMHEADER_STATUSF_PREPARED | ACMSTREAMHEADER_STATUSF_INQUEUE, 0);
 }
 
 /* One MP3 frame in, its length of PCM silence out. The whole source counts

@@ -233,24 +233,24 @@ uint32_t waveOutWrite(uintptr_t h, WaveHdr *hdr, int32_t size)
     return result;
 }
 
-uint32_t waveOutPause(uintptr_t h)
+static uint32_t set_paused(uintptr_t h, int paused)
 {
     pthread_mutex_lock(&lock);
     Device *d = find(h);
     if (d != NULL)
-        d->paused = 1;
+        d->paused = paused;
     pthread_mutex_unlock(&lock);
     return d != NULL ? MMSYSERR_NOERROR : MMSYSERR_INVALHANDLE;
 }
 
+uint32_t waveOutPause(uintptr_t h)
+{
+    return set_paused(h, 1);
+}
+
 uint32_t waveOutRestart(uintptr_t h)
 {
-    pthread_mutex_lock(&lock);
-    Device *d = find(h);
-    if (d != NULL)
-        d->paused = 0;
-    pthread_mutex_unlock(&lock);
-    return d != NULL ? MMSYSERR_NOERROR : MMSYSERR_INVALHANDLE;
+    return set_paused(h, 0);
 }
 
 uint32_t waveOutReset(uintptr_t h)
