@@ -667,6 +667,7 @@ namespace AlbumDownloader
                         Album album = new Album();
                         album.Name = item.SubItems[2].Text;
                         album.Url = item.SubItems[3].Text;
+                        this.listAlbums.Add(album);
 
                         this.lsvAlbum.Items.Add(new ListViewItem(new string[] { 
                             "", 
@@ -1504,7 +1505,7 @@ namespace AlbumDownloader
                         Album album = new Album();
                         album.Name = item.SubItems[2].Text;
                         album.Url = item.SubItems[3].Text;
-                        this.listAlbums.Remove(album);
+                        this.listAlbums.RemoveAll(a => a.Url == album.Url);
 
                         this.lsvAlbum.Items.Remove(item);
                     }

@@ -148,6 +148,10 @@ namespace AlbumDownloader.Tests
             Assert.Equal(before + 16, rows.Count);
             Assert.Equal((before + 16).ToString(), rows.Last()[1]);
             Assert.Contains(rows, r => r[2] == "Tình Yêu Còn Mãi" && r[4] == "http://nhacso.net");
+
+            // "Tìm Album" rebuilds the rows from the albums the window holds, added ones among them.
+            this.window.Do(() => this.window.Field<ToolStripTextBox>("tbxAlbumSearch").Text = "tuổi học trò");
+            Assert.Contains(this.window.Rows("lsvAlbum"), r => r[2] == "Tình Yêu Tuổi Học Trò");
         }
 
         [Fact]
@@ -184,6 +188,8 @@ namespace AlbumDownloader.Tests
             this.window.Click("btnDeleteAlbum");
             this.window.Answer(DialogResult.Yes);
             this.window.WaitFor(() => this.window.Rows("lsvAlbum").All(r => r[3] != url), "the album to go");
+            this.window.Click("btnSearchAlbum");
+            Assert.DoesNotContain(this.window.Rows("lsvAlbum"), r => r[3] == url);
         }
 
         [Fact]
