@@ -205,8 +205,9 @@ namespace StandIn
             return "http://nhacso.net/" + (e.IsPlaylist ? "nghe-playlist/" : "nghe-album/") + Catalog.Slug(e.Name) + "." + e.Key + ".html";
         }
 
-        // Search results and the latest page: #search_album_new or #search_playlist_new, and a
-        // pager whose next-to-last item links trang-N of the last page (the last item is "next").
+        // Search results and the latest page: #search_album_new or #search_playlist_new, and, when
+        // there is more than one page, a pager whose next-to-last item links trang-N of the last
+        // page (the last item is "next").
         private string NsList(string title, List<Entry> entries, bool playlists, string keyword, int page, int pages)
         {
             string kind = playlists ? "playlist" : "album";
@@ -219,7 +220,7 @@ namespace StandIn
                   .Append("<p class=\"singer\">").Append(H(e.Singer)).Append("</p></li>\n");
             }
             sb.Append("</ul></div>\n");
-            if (keyword != null && pages > 0)
+            if (keyword != null && pages > 1)
             {
                 string kw = PlusEncode(keyword);
                 string link = "http://nhacso.net/tim-" + kind + "/trang-{0}/" + kw + ".html";

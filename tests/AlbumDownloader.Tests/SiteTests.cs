@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using AlbumDownloader.Core;
 using AlbumDownloader.Extension.Music;
 using AlbumDownloader.Extension.Music.Entities;
@@ -23,6 +26,36 @@ namespace AlbumDownloader.Tests
         private static string Size(string url)
         {
             return ByteFormatter.ToString(new WebClient().DownloadData(url).Length);
+        }
+
+        /// <summary>
+        /// This machine's connections to the stand-in that are open or closed by the stand-in
+        /// only, by local address.
+        /// </summary>
+        private static List<string> Connections()
+        {
+            string port = ":" + AlbumDownloader.Extension.Protocols.Settings.Default.ProxyPort.ToString("X4");
+            return new[] { "/proc/net/tcp", "/proc/net/tcp6" }.Where(File.Exists).SelectMany(File.ReadAllLines)
+                .Select(line => line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+                .Where(cells => cells.Length > 3 && cells[2].EndsWith(port) && (cells[3] == "01" || cells[3] == "08"))
+                .Select(cells => cells[1]).ToList();
+        }
+
+        /// <summary>
+        /// Reads the album's songs, then waits until the connections opened meanwhile are closed.
+        /// </summary>
+        private static List<Song> GetSongsLeavingNoConnection(string site, Album album)
+        {
+            List<string> before = Connections();
+            List<Song> songs = StandIns.Site(site).GetSongs(album);
+            List<string> opened = Connections().Except(before).ToList();
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (Connections().Intersect(opened).Any())
+            {
+                Assert.True(DateTime.Now < end, "a connection to the stand-in stays open");
+                Thread.Sleep(100);
+            }
+            return songs;
         }
 
         [Fact]
@@ -89,7 +122,7 @@ namespace AlbumDownloader.Tests
             {
                 music.IsLossLess = false;
                 music.ChiaSeNhacQuality = "128kbps";
-                List<Song> songs = StandIns.Site("chiasenhac.com").GetSongs(album);
+                List<Song> songs = GetSongsLeavingNoConnection("chiasenhac.com", album);
                 Assert.Equal(new[] { "Ngày Đầu Gặp Gỡ", "Thư Tay" }, songs.Select(s => s.SongTitle));
                 Assert.Equal(new[] { "128kbps", "128kbps" }, songs.Select(s => s.BitRate));
                 Assert.All(songs, s => Assert.Equal("Hồ Ngọc Diệp", s.SongSinger));
@@ -120,6 +153,7 @@ namespace AlbumDownloader.Tests
             Assert.Equal(new[] { "320kbps", "192kbps" }, songs.Select(s => s.BitRate));
             Assert.Equal(Size(songs[1].SongUrl), songs[1].FileSize);
 
+            // The playlist search fits on one page, which has no pager.
             songs = StandIns.Site("nhacso.net").GetSongs(Find("nhacso.net", "Tình Khúc Chọn Lọc"));
             Assert.Equal(new[] { "Thu Vàng", "Dòng Sông Quê" }, songs.Select(s => s.SongTitle));
             Assert.Equal(new[] { "Ngọc Lan Anh", "Vũ Thanh Vân" }, songs.Select(s => s.SongSinger));
@@ -129,7 +163,7 @@ namespace AlbumDownloader.Tests
         [Fact]
         public void GetSongs_NhacVui_FromTheAlbumFeed()
         {
-            List<Song> songs = StandIns.Site("nhac.vui.vn").GetSongs(Find("nhac.vui.vn", "Tình Ca Du Mục"));
+            List<Song> songs = GetSongsLeavingNoConnection("nhac.vui.vn", Find("nhac.vui.vn", "Tình Ca Du Mục"));
             Assert.Equal(new[] { "Thảo Nguyên Xanh", "Gió Cao Nguyên" }, songs.Select(s => s.SongTitle));
             Assert.Equal(new[] { "320kbps", "192kbps" }, songs.Select(s => s.BitRate));
             Assert.All(songs, s => Assert.Equal("Trịnh Gia Bảo", s.SongSinger));

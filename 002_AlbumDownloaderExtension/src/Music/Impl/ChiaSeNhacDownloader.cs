@@ -121,7 +121,7 @@ namespace AlbumDownloader.Extension.Music.Impl
                             if (currentNode != null)
                             {
 
-                                string tmpTitle = currentNode.Attributes["title"].Value;
+                                string tmpTitle = currentNode.GetAttributeValue("title", "");
                                 string url = currentNode.Attributes["href"].Value;
 
                                 Stream stream;
@@ -131,8 +131,8 @@ namespace AlbumDownloader.Extension.Music.Impl
                                     HtmlNodeCollection portList = null;
                                     if (cookies == null)
                                         cookies = TextUtil.Login("http://chiasenhac.com/login.php"
-                                            , "username=" + Music.Settings.Default.UserName
-                                            + "&password=" + Music.Settings.Default.Password
+                                            , "username=" + HttpUtility.UrlEncode(Music.Settings.Default.UserName)
+                                            + "&password=" + HttpUtility.UrlEncode(Music.Settings.Default.Password)
                                             + "&autologin=on&redirect=&login=%C4%90%C4%83ng+nh%E1%BA%ADp");
                                     if (Music.Settings.Default.IsLossLess)
                                     {
@@ -167,6 +167,7 @@ namespace AlbumDownloader.Extension.Music.Impl
                                                 if (strSinger.IndexOf('-') != -1)
                                                     song.SongSinger = strSinger.Remove(0, strSinger.IndexOf('-') + 1).Trim();
                                                 song.BitRate = TextUtil.GetBitRate(stream);
+                                                stream.Dispose();
                                                 song.FileSize = ByteFormatter.ToString(info.FileSize);
                                                 if (subNode.InnerText.ToLower().Contains(Music.Settings.Default.ChiaSeNhacQuality))
                                                     tmp.Add(song);
@@ -188,7 +189,7 @@ namespace AlbumDownloader.Extension.Music.Impl
         {
 
                  List<Album> tmp = new List<Album>();
-                 String str = "http://search.chiasenhac.com/search.php?s=" + keyword.Replace(" ", "+") + "&mode=album";
+                 String str = "http://search.chiasenhac.com/search.php?s=" + HttpUtility.UrlEncode(keyword) + "&mode=album";
                  ResourceLocation rl = ResourceLocation.FromURL(str);
                  string pageData = GetPageData(rl);
 

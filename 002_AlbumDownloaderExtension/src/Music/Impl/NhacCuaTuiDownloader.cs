@@ -95,9 +95,8 @@ namespace AlbumDownloader.Extension.Music.Impl
         protected override List<Album> SearchAlbum(string keyword)
         {
             List<Album> album = new List<Album>();
-            // Only spaces are turned into '+'. Other characters in the keyword go into the query
-            // string unescaped.
-            string url = string.Format("http://www.nhaccuatui.com/tim-kiem/playlist?q={0}", keyword.Replace(" ", "+"));
+            // The keyword is URL-encoded into the query string, spaces as '+'.
+            string url = string.Format("http://www.nhaccuatui.com/tim-kiem/playlist?q={0}", System.Web.HttpUtility.UrlEncode(keyword));
 
             ResourceLocation loc = ResourceLocation.FromURL(url);
             string pageData = GetPageData(loc);
@@ -127,7 +126,7 @@ namespace AlbumDownloader.Extension.Music.Impl
 
                     for (int j = 2; j <= i; j++)
                     {
-                        url = string.Format("http://www.nhaccuatui.com/tim-kiem/playlist?q={0}&page={1}", keyword.Replace(" ", "+"), j.ToString());
+                        url = string.Format("http://www.nhaccuatui.com/tim-kiem/playlist?q={0}&page={1}", System.Web.HttpUtility.UrlEncode(keyword), j.ToString());
                         loc = ResourceLocation.FromURL(url);
                         pageData = GetPageData(loc);
 
@@ -275,6 +274,7 @@ namespace AlbumDownloader.Extension.Music.Impl
                                 song.SongUrl = mp3Link;
                                 song.SongSinger = singer;
                                 song.BitRate = TextUtil.GetBitRate(s);
+                                s.Dispose();
                                 song.FileSize = ByteFormatter.ToString(info.FileSize);  
 
                                 songs.Add(song);
@@ -323,6 +323,7 @@ namespace AlbumDownloader.Extension.Music.Impl
                         song.SongUrl = songUrl;
                         song.SongSinger = singer;
                         song.BitRate = TextUtil.GetBitRate(s);
+                        s.Dispose();
                         song.FileSize = ByteFormatter.ToString(info.FileSize);
  
                         songs.Add(song);

@@ -97,11 +97,10 @@ namespace AlbumDownloader.Extension.Music.Impl
                     type = @"http:\/\/nhacso.net\/flash\/playlist\/xnl\/1\/uid\/(?<link>.*?)>";
                 }
 
-                // If the URL has neither word, the pattern is empty. It matches at position 0 with
-                // an empty link, so no feed is fetched.
+                // If the URL has neither word, the pattern is empty and no feed is fetched.
                 Regex r = new Regex(type, RegexOptions.Compiled);
 
-                if (r.IsMatch(pageData))
+                if (type != "" && r.IsMatch(pageData))
                 {
                     MatchCollection mc = r.Matches(pageData);
                     if (mc.Count > 0)
@@ -150,6 +149,7 @@ namespace AlbumDownloader.Extension.Music.Impl
                                     song.SongUrl = mp3Link;
                                     song.SongSinger = singer;
                                     song.BitRate = TextUtil.GetBitRate(s);
+                                    s.Dispose();
                                     song.FileSize = ByteFormatter.ToString(info.FileSize);
 
                                     songs.Add(song);
@@ -183,9 +183,9 @@ namespace AlbumDownloader.Extension.Music.Impl
         private List<Album> GetAlbumWithPaging(string keyword)
         {
             List<Album> albums = new List<Album>();
-            // Page 1 uses the raw keyword while later pages replace spaces with '+', so multi-word
+            // Page 1 escapes spaces as %20 while later pages replace them with '+', so multi-word
             // searches may form different URLs.
-            string url = string.Format("http://nhacso.net/tim-album/trang-1/{0}.html", keyword);
+            string url = string.Format("http://nhacso.net/tim-album/trang-1/{0}.html", Uri.EscapeDataString(keyword));
 
             ResourceLocation loc = ResourceLocation.FromURL(url);
             string pageData = GetPageData(loc);
@@ -213,7 +213,7 @@ namespace AlbumDownloader.Extension.Music.Impl
                     // parse leaves i at 0 and skips the loop.
                     for (int j = 2; j <= i; j++)
                     {
-                        url = string.Format("http://nhacso.net/tim-album/trang-{1}/{0}.html", keyword.Replace(" ", "+"), j.ToString());
+                        url = string.Format("http://nhacso.net/tim-album/trang-{1}/{0}.html", System.Web.HttpUtility.UrlEncode(keyword), j.ToString());
                         loc = ResourceLocation.FromURL(url);
                         pageData = GetPageData(loc);
 
@@ -239,7 +239,7 @@ namespace AlbumDownloader.Extension.Music.Impl
         private List<Album> GetPlaylistWithPaging(string keyword)
         {
             List<Album> albums = new List<Album>();
-            string url = string.Format("http://nhacso.net/tim-playlist/trang-1/{0}.html", keyword);
+            string url = string.Format("http://nhacso.net/tim-playlist/trang-1/{0}.html", Uri.EscapeDataString(keyword));
 
             ResourceLocation loc = ResourceLocation.FromURL(url);
             string pageData = GetPageData(loc);
@@ -249,8 +249,7 @@ namespace AlbumDownloader.Extension.Music.Impl
 
             HtmlNode node = doc.DocumentNode.SelectSingleNode("//*[@class='paging']/ul/li[last()-1]/a");
 
-            // Unlike the album search, no pager means no results are returned, even if the first
-            // page lists playlists.
+            // As in the album search, with no pager the first page is the whole result.
             if (node != null)
             {
                 int i = 0;
@@ -263,7 +262,7 @@ namespace AlbumDownloader.Extension.Music.Impl
 
                     for (int j = 2; j <= i; j++)
                     {
-                        url = string.Format("http://nhacso.net/tim-playlist/trang-{1}/{0}.html", keyword.Replace(" ", "+"), j.ToString());
+                        url = string.Format("http://nhacso.net/tim-playlist/trang-{1}/{0}.html", System.Web.HttpUtility.UrlEncode(keyword), j.ToString());
                         loc = ResourceLocation.FromURL(url);
                         pageData = GetPageData(loc);
 
@@ -277,6 +276,10 @@ namespace AlbumDownloader.Extension.Music.Impl
                 {
                     albums = this.GetPlayList(doc);
                 }
+            }
+            else
+            {
+                albums = this.GetPlayList(doc);
             }
 
             return albums;

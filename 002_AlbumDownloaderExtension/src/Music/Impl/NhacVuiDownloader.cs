@@ -161,10 +161,10 @@ namespace AlbumDownloader.Extension.Music.Impl
                                             }
                                         }
                                         // This drops the first 10 characters of the description to
-                                        // leave the singer. A description shorter than 10
-                                        // characters throws here, and a missing description node
-                                        // throws a NullReferenceException.
-                                        singer = node.SelectSingleNode("description").InnerText.Remove(0, 10);
+                                        // leave the singer. A missing or shorter description
+                                        // leaves the singer empty.
+                                        XmlNode description = node.SelectSingleNode("description");
+                                        singer = description != null && description.InnerText.Length >= 10 ? description.InnerText.Remove(0, 10) : string.Empty;
                                         if (!string.IsNullOrEmpty(songTitle) && !string.IsNullOrEmpty(songUrl))
                                         {
                                             Stream songStream;
@@ -185,6 +185,7 @@ namespace AlbumDownloader.Extension.Music.Impl
                                             if (songStream != null)
                                             {
                                                 song.BitRate = TextUtil.GetBitRate(songStream);
+                                                songStream.Dispose();
                                             }
                                             // A size of zero or less means it is unknown, and
                                             // FileSize is then left unset.
@@ -227,9 +228,8 @@ namespace AlbumDownloader.Extension.Music.Impl
         {
             List<Album> albums = new List<Album>();
 
-            // Spaces in the keyword become '+'. No other characters are encoded, and type=3 asks
-            // the site for albums.
-            string url = string.Format("http://hcm.nhac.vui.vn/tim-nhac/{0}?type=3", keyword.Replace(" ", "+"));
+            // The keyword is URL-encoded (spaces become '+'), and type=3 asks the site for albums.
+            string url = string.Format("http://hcm.nhac.vui.vn/tim-nhac/{0}?type=3", HttpUtility.UrlEncode(keyword));
             ResourceLocation location = ResourceLocation.FromURL(url);
             string pageData = GetPageData(location);
 
@@ -278,7 +278,7 @@ namespace AlbumDownloader.Extension.Music.Impl
         {
             List<Album> playlists = new List<Album>();
             // The request matches the album search except that type=4 asks for playlists.
-            string url = string.Format("http://hcm.nhac.vui.vn/tim-nhac/{0}?type=4", keyword.Replace(" ", "+"));
+            string url = string.Format("http://hcm.nhac.vui.vn/tim-nhac/{0}?type=4", HttpUtility.UrlEncode(keyword));
             ResourceLocation location = ResourceLocation.FromURL(url);
             string pageData = GetPageData(location);
 

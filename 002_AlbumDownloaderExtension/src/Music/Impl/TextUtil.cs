@@ -131,6 +131,8 @@ namespace AlbumDownloader.Extension.Music.Impl
                     }
                 }
             }
+            if (response != null)
+                response.Close();
             return cookies;
         }
 
