@@ -40,7 +40,7 @@ namespace AlbumDownloader
 
         /// <summary>
         /// listAlbums backs AlbumSearch, listSongs backs SongSearch, and lstSearchAlbums backs
-        /// FilterAlbums. listSongs and lstSearchAlbums are appended from worker threads.
+        /// FilterAlbums. lstSearchAlbums is appended from worker threads, listSongs on the UI thread.
         /// </summary>
         private List<Album> listAlbums = new List<Album>();
         private List<Song> listSongs = new List<Song>();
@@ -316,12 +316,11 @@ namespace AlbumDownloader
                                 BaseMusicDownloader downloader = (BaseMusicDownloader)Activator.CreateInstance(this.musicHandler.Type);
 
                                 List<Song> songs = downloader.GetSongs(album);
-                                // This runs on the worker thread. SongSearch later reads the same
-                                // list on the UI thread.
-                                listSongs.AddRange(songs);
 
                                 this.BeginInvoke((MethodInvoker)delegate
                                 {
+                                    // Added on the UI thread, where SongSearch reads the list.
+                                    listSongs.AddRange(songs);
                                     this.waitControl1.Text = "Đang tìm bài hát trong album: " + album.Name;
                                     this.waitControl1.Visible = true;
                                     foreach (var song in songs)
@@ -465,7 +464,7 @@ namespace AlbumDownloader
                 string data = "";
 
                 data = "";
-                data += "keywords=" + keyword + "&";
+                data += "keywords=" + System.Web.HttpUtility.UrlEncode(keyword) + "&";
                 data += "mac=" + AlbumDownloader.Code.ConnectServer.GetMACAddress();
                 AlbumDownloader.Code.ConnectServer.PostData(url, data);
             }
@@ -544,7 +543,10 @@ namespace AlbumDownloader
                                 ShowHideSearchButton("search", true);
                                 this.btnSearch.Text = "Tìm kiếm";
                             });
-                        }));
+                        }))
+                    {
+                        IsBackground = true
+                    };
                     this.waitControl1.Visible = true;
                     this.musicReaderThread.Start(new object[] { this.musicExtension.Handlers, this.tbxSearch.Text });
 
@@ -664,6 +666,9 @@ namespace AlbumDownloader
                     id++;
                     foreach (ListViewItem item in listItems)
                     {
+                        // As in AddAlbum, a URL already in the album list is skipped.
+                        if (IsAlbumExists(item.SubItems[3].Text))
+                            continue;
                         Album album = new Album();
                         album.Name = item.SubItems[2].Text;
                         album.Url = item.SubItems[3].Text;
@@ -1049,6 +1054,7 @@ namespace AlbumDownloader
                                                 + " /f \"" + SanitizeArgument(songPath.Substring(downloadFolder.Length)) + "\"";
                                     process.Start();
                                     process.WaitForExit();
+                                    process.Dispose();
                                 }
 
                                 // After every song has been queued, one final call with /s tells
@@ -1188,6 +1194,9 @@ namespace AlbumDownloader
                         ++counter;
                     }
                 }
+                // The new rows are mapped to their downloads by URL, as InitDownloader maps them.
+                for (int i = 0; i < DownloadManager.Instance.Downloads.Count; ++i)
+                    AddDownload(DownloadManager.Instance.Downloads[i]);
             }
         }
 
@@ -1523,7 +1532,12 @@ namespace AlbumDownloader
         {
             if (this.lsvAlbum.SelectedItems.Count > 0)
             {
-                // Only the selected row's cells change.
+                // The stored album changes with its row, so "Tìm Album" shows the new values.
+                foreach (Album album in this.listAlbums.Where(a => a.Url == this.lsvAlbum.SelectedItems[0].SubItems[3].Text))
+                {
+                    album.Name = this.tbxAlbumName.Text;
+                    album.Url = this.tbxAlbumUrl.Text;
+                }
                 this.lsvAlbum.SelectedItems[0].SubItems[2].Text = this.tbxAlbumName.Text;
                 this.lsvAlbum.SelectedItems[0].SubItems[3].Text = this.tbxAlbumUrl.Text;
                 this.tbxAlbumName.Text = string.Empty;
@@ -1744,6 +1758,12 @@ namespace AlbumDownloader
                                 // probably we have aborted download from the GUI thread
                                 break;
                             }
+                            if (frame == null)
+                            {
+                                // no frame is left in the stream (or it held none)
+                                fullyDownloaded = true;
+                                break;
+                            }
                             // The decompressor and buffer take their format from the first frame.
                             // Every later frame is fed through that same format.
                             if (decompressor == null)
@@ -1865,7 +1885,7 @@ namespace AlbumDownloader
                         waveOut.Play();
                         playbackState = StreamingPlaybackState.Playing;
                     }
-                    else if (bufferedSeconds < 0.5)
+                    else if (bufferedSeconds < 0.5 && fullyDownloaded)
                     {
                         // finished playing
                         StopPlayback();

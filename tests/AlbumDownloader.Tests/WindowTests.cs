@@ -5,7 +5,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using AlbumDownloader.App.SingleInstancing;
@@ -96,7 +98,8 @@ namespace AlbumDownloader.Tests
             Assert.Equal(Enumerable.Range(1, 16).Select(n => n.ToString()), rows.Select(r => r[1]));
             Assert.Contains(rows, r => r[2] == "Tình Yêu Màu Nắng" && r[4] == "http://www.nhaccuatui.com");
             Assert.Contains(rows, r => r[4] == "http://hcm.nhac.vui.vn");
-            Assert.Contains(StandIns.Server.Posted, p => p.StartsWith("PostSearch: keywords=tình yêu&mac="));
+            Assert.Contains(StandIns.Server.Posted.Where(p => p.StartsWith("PostSearch: ")).Select(p => StandIn.StandInServer.ParseForm(p.Substring(12))),
+                form => StandIn.StandInServer.Value(form, "keywords") == "tình yêu" && form.ContainsKey("mac"));
 
             this.window.Do(() => this.window.Field<ToolStripTextBox>("tbxSearch").Text = "");
             this.window.Click("btnSearch");
@@ -139,15 +142,23 @@ namespace AlbumDownloader.Tests
             Assert.Equal("Vui lòng chọn những album nào muốn thêm vào", this.window.Answer(DialogResult.OK));
 
             this.window.Do(() => this.window.Field<CheckBox>("chkSearchCheckAll").Checked = true);
-            int before = this.window.Rows("lsvAlbum").Count;
+            List<string[]> before = this.window.Rows("lsvAlbum");
+            int added = this.window.Rows("lsvSearch").Count(r => !before.Any(b => b[3] == r[3]));
             this.window.Click("btnAddSearchToAlbum");
             this.window.Answer(DialogResult.Yes);
             this.window.WaitFor(() => this.window.Field<TabControl>("tabMain").SelectedTab == this.window.Field<TabPage>("tabAlbum"), "the album tab");
 
             List<string[]> rows = this.window.Rows("lsvAlbum");
-            Assert.Equal(before + 16, rows.Count);
-            Assert.Equal((before + 16).ToString(), rows.Last()[1]);
+            Assert.Equal(before.Count + added, rows.Count);
+            Assert.Equal(rows.Count.ToString(), rows.Last()[1]);
             Assert.Contains(rows, r => r[2] == "Tình Yêu Còn Mãi" && r[4] == "http://nhacso.net");
+
+            // The same results added again are already in the list.
+            this.window.Do(() => this.window.Field<CheckBox>("chkSearchCheckAll").Checked = true);
+            this.window.Click("btnAddSearchToAlbum");
+            this.window.Answer(DialogResult.Yes);
+            this.window.WaitFor(() => !this.window.Field<CheckBox>("chkSearchCheckAll").Checked, "the second add");
+            Assert.Equal(rows.Count, this.window.Rows("lsvAlbum").Count);
 
             // "Tìm Album" rebuilds the rows from the albums the window holds, added ones among them.
             this.window.Do(() => this.window.Field<ToolStripTextBox>("tbxAlbumSearch").Text = "tuổi học trò");
@@ -182,7 +193,7 @@ namespace AlbumDownloader.Tests
             Assert.Equal("Gió Mùa Về Sớm", this.window.Rows("lsvAlbum").First(r => r[3] == url)[2]);
 
             this.window.Do(() => this.window.Field<ToolStripTextBox>("tbxAlbumSearch").Text = "gió mùa");
-            Assert.Equal(new[] { url }, this.window.Rows("lsvAlbum").Select(r => r[3]));
+            Assert.Equal(new[] { url + " Gió Mùa Về Sớm" }, this.window.Rows("lsvAlbum").Select(r => r[3] + " " + r[2]));
 
             this.Check("lsvAlbum", r => r[3] == url);
             this.window.Click("btnDeleteAlbum");
@@ -287,9 +298,10 @@ namespace AlbumDownloader.Tests
             this.window.Do(() => this.window.Field<ToolStripTextBox>("tbxSongSearch").Text = "đoàn thu hà");
             Assert.Equal(new[] { "Màu Nắng Tháng Ba", "Ngày Em Đến", "Hoa Sữa Cuối Mùa" }, this.window.Rows("lsvDownload").Select(r => r[2]));
 
-            // The filter lists the songs again without their downloads: the context menu needs the listed ones.
-            rows = this.GetSongs();
+            // The listed songs keep their downloads, which the context menu acts on.
+            rows = this.window.Rows("lsvDownload");
             List<Downloader> downloads = this.Downloaders();
+            Assert.Equal(rows.Select(r => r[5]), downloads.Select(d => d == null ? null : d.ResourceLocation.URL));
             this.Select(item => item.Index == 1);
             this.window.Click("startToolStripMenuItem");
             this.window.WaitFor(() => downloads[1].State == DownloaderState.Working || downloads[1].State == DownloaderState.Ended, "the start");
@@ -310,7 +322,7 @@ namespace AlbumDownloader.Tests
 
             this.window.Click("removeToolStripMenuItem");
             this.window.Answer(DialogResult.Yes);
-            this.window.WaitFor(() => this.window.Rows("lsvDownload").Count == 5, "the row to go");
+            this.window.WaitFor(() => this.window.Rows("lsvDownload").Count == 2, "the row to go");
             Assert.DoesNotContain(downloads[1], DownloadManager.Instance.Downloads);
             Assert.DoesNotContain(this.window.Rows("lsvDownload"), r => r[2] == rows[1][2]);
         }
@@ -361,6 +373,60 @@ namespace AlbumDownloader.Tests
             this.window.Click("btnListening");
             this.window.WaitFor(() => this.window.Field<object>("playbackState").ToString() == "Stopped", "the song to stop");
             Assert.Equal("Nghe", this.window.Do(() => this.window.Field<ToolStripButton>("btnListening").Text));
+
+            // Over a slow line the song keeps buffering: it is neither taken as ended nor skipped.
+            this.window.Do(() => this.window.Field<ListView>("lsvDownload").Items[2].SubItems[5].Text = Serve(StandIn.Mp3.Frames(128), 418, 100));
+            this.window.Click("btnListening");
+            this.window.WaitFor(() => this.window.Field<object>("waveOut") != null, "the song to buffer");
+            Thread.Sleep(1000);
+            Assert.Equal("Buffering", this.window.Field<object>("playbackState").ToString());
+            Assert.Equal("Bạn đang nghe bài hát: " + rows[2][2], this.window.Do(() => this.window.Field<ToolStripStatusLabel>("lblStatus").Text));
+            this.window.Click("btnListening");
+            this.window.WaitFor(() => this.window.Field<object>("playbackState").ToString() == "Stopped", "the song to stop");
+
+            // An answer that holds no MP3 frame ends the stream; nothing plays until "Dừng".
+            this.window.Do(() => this.window.Field<ListView>("lsvDownload").Items[2].SubItems[5].Text = Serve(Encoding.UTF8.GetBytes("<html><body>Không tìm thấy</body></html>"), 1024, 0));
+            this.window.Click("btnListening");
+            this.window.WaitFor(() => this.window.Field<bool>("fullyDownloaded"), "the end of the stream");
+            this.window.Click("btnListening");
+            this.window.WaitFor(() => this.window.Field<object>("playbackState").ToString() == "Stopped", "the song to stop");
+        }
+
+        /// <summary>
+        /// Answers one request from this machine with the body, a chunk every delay ms as over a
+        /// slow line, and returns its URL.
+        /// </summary>
+        private static string Serve(byte[] body, int chunk, int delay)
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    using (TcpClient client = listener.AcceptTcpClient())
+                    {
+                        listener.Stop();
+                        NetworkStream stream = client.GetStream();
+                        StreamReader request = new StreamReader(stream);
+                        while (!string.IsNullOrEmpty(request.ReadLine()))
+                        {
+                        }
+                        byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+                        stream.Write(head, 0, head.Length);
+                        for (int sent = 0; sent < body.Length; sent += chunk)
+                        {
+                            stream.Write(body, sent, Math.Min(chunk, body.Length - sent));
+                            Thread.Sleep(delay);
+                        }
+                    }
+                }
+                catch (IOException)
+                {
+                    // the player stopped listening
+                }
+            }) { IsBackground = true }.Start();
+            return "http://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/song.mp3";
         }
 
         [Fact]
