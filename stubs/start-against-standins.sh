@@ -12,7 +12,7 @@ home=${STANDIN_HOME:-/tmp/albumdownloader-standin}
 dotnet build "$root/AlbumDownloader.sln" >/dev/null
 bash "$root/stubs/native/build.sh" >/dev/null
 mkdir -p "$home/app"
-cp -r "$root/001_AlbumDownloader/bin/Debug/net48/." "$home/app/"
+cp -r "$root/AlbumDownloader/bin/Debug/net48/." "$home/app/"
 
 mono "$root/stubs/StandInServer/bin/Debug/net48/StandInServer.exe" "$port" &
 server=$!
