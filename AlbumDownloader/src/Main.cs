@@ -87,7 +87,7 @@ namespace AlbumDownloader
 
         #endregion
 
-        #region Contructor
+        #region Constructor
         public Main()
         {
             InitializeComponent();
@@ -166,11 +166,8 @@ namespace AlbumDownloader
 
         private void Main_Resize(object sender, EventArgs e)
         {
-            var strBalloonTipTitle = "Album Downloader";
-            var strBalloonTipText = "Album Downloader đang ẩn dưới khai hệ thống.";
-
-            this.notifyIcon.BalloonTipTitle = strBalloonTipTitle;
-            this.notifyIcon.BalloonTipText = strBalloonTipText;
+            this.notifyIcon.BalloonTipTitle = "Album Downloader";
+            this.notifyIcon.BalloonTipText = "Album Downloader đang ẩn dưới khai hệ thống.";
             // Minimizing hides the form to the tray with a 500 ms balloon. Restoring to Normal
             // hides the tray icon, and Maximized leaves it as it is.
             if (FormWindowState.Minimized == this.WindowState)
@@ -330,18 +327,18 @@ namespace AlbumDownloader
                                         // size, 8 hidden ID, 9 progress, 10 status. UpdateList
                                         // writes 9 and 10, UpdateStatusText matches on 5, and
                                         // Mp3Tag reads 2 to 4.
-                                        ListViewItem param1 = new ListViewItem();
-                                        param1.SubItems.Add(counter.ToString());
-                                        param1.SubItems.Add(song.SongTitle);
-                                        param1.SubItems.Add(song.SongSinger);
-                                        param1.SubItems.Add(song.AlbumName);
-                                        param1.SubItems.Add(song.SongUrl);
-                                        param1.SubItems.Add(song.BitRate);
-                                        param1.SubItems.Add(song.FileSize);
-                                        param1.SubItems.Add("");
-                                        param1.SubItems.Add("0%");
-                                        param1.SubItems.Add("Chuẩn bị");
-                                        this.lsvDownload.Items.Add(param1);
+                                        ListViewItem row = new ListViewItem();
+                                        row.SubItems.Add(counter.ToString());
+                                        row.SubItems.Add(song.SongTitle);
+                                        row.SubItems.Add(song.SongSinger);
+                                        row.SubItems.Add(song.AlbumName);
+                                        row.SubItems.Add(song.SongUrl);
+                                        row.SubItems.Add(song.BitRate);
+                                        row.SubItems.Add(song.FileSize);
+                                        row.SubItems.Add("");
+                                        row.SubItems.Add("0%");
+                                        row.SubItems.Add("Chuẩn bị");
+                                        this.lsvDownload.Items.Add(row);
 
                                         // The row must already hold this URL in column 5 before
                                         // the manager is told about the download. The
@@ -415,8 +412,7 @@ namespace AlbumDownloader
                     });
 
                     this.lsvAlbum.Items.Add(item);
-                    // Tab index 1 is tabAlbum in tabMain's order.
-                    this.tabMain.SelectTab(1);
+                    this.tabMain.SelectTab(this.tabAlbum);
                 }
             }
         }
@@ -445,7 +441,6 @@ namespace AlbumDownloader
                 string url = DataConfiguration.PostAlbumUrl;
                 string data = "";
 
-                data = "";
                 data += "title=" + album.Name + "&";
                 data += "description=" + string.Empty + "&";
                 data += "cover=" + album.Cover + "&";
@@ -463,7 +458,6 @@ namespace AlbumDownloader
                 string url = DataConfiguration.PostSearch;
                 string data = "";
 
-                data = "";
                 data += "keywords=" + System.Web.HttpUtility.UrlEncode(keyword) + "&";
                 data += "mac=" + AlbumDownloader.Code.ConnectServer.GetMACAddress();
                 AlbumDownloader.Code.ConnectServer.PostData(url, data);
@@ -521,12 +515,12 @@ namespace AlbumDownloader
                                 {
                                     foreach (var item in listAlbums)
                                     {
-                                        ListViewItem param1 = new ListViewItem();
-                                        param1.SubItems.Add(counter.ToString());
-                                        param1.SubItems.Add(item.Name);
-                                        param1.SubItems.Add(item.Url);
-                                        param1.SubItems.Add(item.Source);
-                                        this.lsvSearch.Items.Add(param1);
+                                        ListViewItem row = new ListViewItem();
+                                        row.SubItems.Add(counter.ToString());
+                                        row.SubItems.Add(item.Name);
+                                        row.SubItems.Add(item.Url);
+                                        row.SubItems.Add(item.Source);
+                                        this.lsvSearch.Items.Add(row);
                                         ++counter;
                                     }
 
@@ -593,12 +587,12 @@ namespace AlbumDownloader
                                     this.waitControl1.Text = "Đang tìm album: " + handler.Name;
                                     foreach (var item in listAlbums)
                                     {
-                                        ListViewItem param1 = new ListViewItem();
-                                        param1.SubItems.Add(counter.ToString());
-                                        param1.SubItems.Add(item.Name);
-                                        param1.SubItems.Add(item.Url);
-                                        param1.SubItems.Add(item.Source);
-                                        this.lsvSearch.Items.Add(param1);
+                                        ListViewItem row = new ListViewItem();
+                                        row.SubItems.Add(counter.ToString());
+                                        row.SubItems.Add(item.Name);
+                                        row.SubItems.Add(item.Url);
+                                        row.SubItems.Add(item.Source);
+                                        this.lsvSearch.Items.Add(row);
                                         ++counter;
                                     }
 
@@ -617,7 +611,7 @@ namespace AlbumDownloader
                             });
                         }))
                 {
-                    Name = "lastet_album_thread",
+                    Name = "latest_album_thread",
                     IsBackground = true
                 };
                 this.waitControl1.Visible = true;
@@ -775,36 +769,36 @@ namespace AlbumDownloader
             this.lsvSearch.Items.Clear();
             this.ShowHideSearchButton("search", false);
 
-            List<Album> listFlters = new List<Album>();
+            List<Album> listFilters = new List<Album>();
             // Filtering is a substring match on the album URL. The empty type and any unknown type
             // show every stored result.
             switch (type)
             {
                 case "nhaccuatui.com":
-                    listFlters = (from l in this.lstSearchAlbums where l.Url.Contains("nhaccuatui.com") select l).ToList();
+                    listFilters = (from l in this.lstSearchAlbums where l.Url.Contains("nhaccuatui.com") select l).ToList();
                     break;
                 case "mp3.zing.vn":
-                    listFlters = (from l in this.lstSearchAlbums where l.Url.Contains("mp3.zing.vn") select l).ToList();
+                    listFilters = (from l in this.lstSearchAlbums where l.Url.Contains("mp3.zing.vn") select l).ToList();
                     break;
                 case "chiasenhac.com":
-                    listFlters = (from l in this.lstSearchAlbums where l.Url.Contains("chiasenhac.com") select l).ToList();
+                    listFilters = (from l in this.lstSearchAlbums where l.Url.Contains("chiasenhac.com") select l).ToList();
                     break;
                 case "nhac.vui.vn":
-                    listFlters = (from l in this.lstSearchAlbums where l.Url.Contains("nhac.vui.vn") select l).ToList();
+                    listFilters = (from l in this.lstSearchAlbums where l.Url.Contains("nhac.vui.vn") select l).ToList();
                     break;
                 case "nhacso.net":
-                    listFlters = (from l in this.lstSearchAlbums where l.Url.Contains("nhacso.net") select l).ToList();
+                    listFilters = (from l in this.lstSearchAlbums where l.Url.Contains("nhacso.net") select l).ToList();
                     break;
                 default:
-                    listFlters = this.lstSearchAlbums;
+                    listFilters = this.lstSearchAlbums;
                     break;
             }
 
             int counter = 1;
-            foreach (var item in listFlters)
+            foreach (var item in listFilters)
             {
-                ListViewItem param1 = new ListViewItem(new string[] { "", counter.ToString(), item.Name, item.Url, item.Source });
-                this.lsvSearch.Items.Add(param1);
+                ListViewItem row = new ListViewItem(new string[] { "", counter.ToString(), item.Name, item.Url, item.Source });
+                this.lsvSearch.Items.Add(row);
                 ++counter;
             }
             // Re-enabling with "search" also turns the latest-album button back on.
@@ -1008,8 +1002,8 @@ namespace AlbumDownloader
 
         private void btnSendIDM_Click(object sender, EventArgs e)
         {
-            string IDMPath = AlbumDownloader.Extension.Music.Settings.Default.IDMPath;
-            if (!File.Exists(IDMPath))
+            string idmPath = AlbumDownloader.Extension.Music.Settings.Default.IDMPath;
+            if (!File.Exists(idmPath))
             {
                 MessageBox.Show("Bạn chưa cài đặt IDM hoặc đường dẫn chưa đúng", "Thông báo", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
@@ -1041,14 +1035,14 @@ namespace AlbumDownloader
                                     songPath = TextUtil.BuildLocalFolder(item.SubItems[4].Text, item.SubItems[2].Text, item.SubItems[3].Text, item.SubItems[5].Text);
 
                                     System.Diagnostics.Process process = new System.Diagnostics.Process();
-                                    process.StartInfo.FileName = IDMPath;
+                                    process.StartInfo.FileName = idmPath;
                                     // The download folder is passed without its last character and
                                     // the file name is passed relative to that folder. This
                                     // assumes DownloadFolder ends in a separator and that
                                     // BuildLocalFolder returns a path starting with it. Example:
                                     // folder D:\Music\ and song path D:\Music\Album\Song.mp3 give
                                     // /p "D:\Music" and /f "Album\Song.mp3".
-                                    process.StartInfo.Arguments = "\"" + IDMPath + "\""
+                                    process.StartInfo.Arguments = "\"" + idmPath + "\""
                                                 + " /a /n /q /d \"" + SanitizeArgument(item.SubItems[5].Text) + "\""
                                                 + " /p \"" + downloadFolder.Substring(0, downloadFolder.Length - 1) + "\""
                                                 + " /f \"" + SanitizeArgument(songPath.Substring(downloadFolder.Length)) + "\"";
@@ -1059,7 +1053,7 @@ namespace AlbumDownloader
 
                                 // After every song has been queued, one final call with /s tells
                                 // the external manager to start its queue.
-                                System.Diagnostics.Process.Start(IDMPath, " /s ");
+                                System.Diagnostics.Process.Start(idmPath, " /s ");
 
                                 this.waitControl1.Visible = false;
                                 this.ShowHideDownloadButtons(true, "Send IDM");
@@ -1150,16 +1144,16 @@ namespace AlbumDownloader
                 {
                     // Clear removes every existing tag before the new values are written. The
                     // singer column is used as both genre and performer.
-                    using (var x = TagLib.File.Create(filePath))
+                    using (var file = TagLib.File.Create(filePath))
                     {
-                        x.Tag.Clear();
-                        x.Tag.Title = item.SubItems[2].Text;
-                        x.Tag.Album = item.SubItems[4].Text;
-                        x.Tag.AlbumArtists = new string[0];
-                        x.Tag.Genres = new string[] { item.SubItems[3].Text };
-                        x.Tag.Comment = string.Empty;
-                        x.Tag.Performers = new string[] { item.SubItems[3].Text };
-                        x.Save();
+                        file.Tag.Clear();
+                        file.Tag.Title = item.SubItems[2].Text;
+                        file.Tag.Album = item.SubItems[4].Text;
+                        file.Tag.AlbumArtists = new string[0];
+                        file.Tag.Genres = new string[] { item.SubItems[3].Text };
+                        file.Tag.Comment = string.Empty;
+                        file.Tag.Performers = new string[] { item.SubItems[3].Text };
+                        file.Save();
                     }
                 }
             }
@@ -1179,18 +1173,18 @@ namespace AlbumDownloader
                     if (song.SongTitle.ToLower().Contains(keyword.ToLower()) || song.SongUrl.ToLower().Contains(keyword.ToLower())
                         || song.AlbumName.ToLower().Contains(keyword.ToLower()) || song.SongSinger.ToLower().Contains(keyword.ToLower()))
                     {
-                        ListViewItem param1 = new ListViewItem();
-                        param1.SubItems.Add(counter.ToString());
-                        param1.SubItems.Add(song.SongTitle);
-                        param1.SubItems.Add(song.SongSinger);
-                        param1.SubItems.Add(song.AlbumName);
-                        param1.SubItems.Add(song.SongUrl);
-                        param1.SubItems.Add(song.BitRate);
-                        param1.SubItems.Add(song.FileSize);
-                        param1.SubItems.Add("");
-                        param1.SubItems.Add("0%");
-                        param1.SubItems.Add("Chuẩn bị");
-                        this.lsvDownload.Items.Add(param1);
+                        ListViewItem row = new ListViewItem();
+                        row.SubItems.Add(counter.ToString());
+                        row.SubItems.Add(song.SongTitle);
+                        row.SubItems.Add(song.SongSinger);
+                        row.SubItems.Add(song.AlbumName);
+                        row.SubItems.Add(song.SongUrl);
+                        row.SubItems.Add(song.BitRate);
+                        row.SubItems.Add(song.FileSize);
+                        row.SubItems.Add("");
+                        row.SubItems.Add("0%");
+                        row.SubItems.Add("Chuẩn bị");
+                        this.lsvDownload.Items.Add(row);
                         ++counter;
                     }
                 }
@@ -1579,8 +1573,8 @@ namespace AlbumDownloader
                     // keyword leaves the list as it is.
                     if (album.Name.ToLower().Contains(keyword.ToLower()) || album.Url.ToLower().Contains(keyword.ToLower()))
                     {
-                        ListViewItem param1 = new ListViewItem(new string[] { "", counter.ToString(), album.Name, album.Url, album.Source });
-                        this.lsvAlbum.Items.Add(param1);
+                        ListViewItem row = new ListViewItem(new string[] { "", counter.ToString(), album.Name, album.Url, album.Source });
+                        this.lsvAlbum.Items.Add(row);
                         ++counter;
                     }
                 }
@@ -1591,8 +1585,8 @@ namespace AlbumDownloader
         {
             if (btnLogin.Text == "Đăng nhập")
             {
-                frmLogin Login = new frmLogin();
-                Login.Show();
+                frmLogin login = new frmLogin();
+                login.Show();
             }
             else
             {
@@ -1606,8 +1600,8 @@ namespace AlbumDownloader
 
         private void btnRegister_Click(object sender, EventArgs e)
         {
-            frmRegister Register = new frmRegister();
-            Register.ShowDialog();
+            frmRegister register = new frmRegister();
+            register.ShowDialog();
         }
 
         /// <summary>
@@ -1642,10 +1636,10 @@ namespace AlbumDownloader
                 if (listItems.Count == 1)
                 {
                     currentIndex = listItems[0].Index;
-                    string links = listItems[0].SubItems[5].Text;
-                    string titles = listItems[0].SubItems[2].Text;
-                    this.lblStatus.Text = "Bạn đang nghe bài hát: " + titles;
-                    PlayMusic(links);
+                    string link = listItems[0].SubItems[5].Text;
+                    string title = listItems[0].SubItems[2].Text;
+                    this.lblStatus.Text = "Bạn đang nghe bài hát: " + title;
+                    PlayMusic(link);
                 }
                 else
                 {
