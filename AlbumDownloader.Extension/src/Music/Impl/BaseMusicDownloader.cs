@@ -56,18 +56,18 @@ namespace AlbumDownloader.Extension.Music.Impl
         /// <returns></returns>
         public string GetPageData(ResourceLocation rl)
         {
-            string tmp = string.Empty;
+            string pageData = string.Empty;
             using (Stream stream = CreateStream(rl, 0, 0))
             {
                 if (stream != null)
                 {
                     using (StreamReader strReader = new StreamReader(stream))
                     {
-                        tmp = strReader.ReadToEnd();
+                        pageData = strReader.ReadToEnd();
                     }
                 }
             }
-            return tmp;
+            return pageData;
         }
          
         /// <summary>
@@ -77,8 +77,8 @@ namespace AlbumDownloader.Extension.Music.Impl
         /// <returns></returns>
         public Album GetAlbumInfo(ResourceLocation rl)
         {
-            string tmp = GetPageData(rl);
-            return GetAlbumInfo(rl.URL, tmp);
+            string pageData = GetPageData(rl);
+            return GetAlbumInfo(rl.URL, pageData);
         }
         /// <summary>
         /// Trả về danh sách bài hát
@@ -86,8 +86,8 @@ namespace AlbumDownloader.Extension.Music.Impl
         /// <param name="album"></param>
         public List<Song> GetSongs(Album album)
         {
-            string tmp = GetPageData(ResourceLocation.FromURL(album.Url));
-            return GetSongInfo(album, tmp);
+            string pageData = GetPageData(ResourceLocation.FromURL(album.Url));
+            return GetSongInfo(album, pageData);
         }
 
         public List<Album> Search(String keyword)

@@ -31,24 +31,21 @@ namespace AlbumDownloader.Extension.Music.Impl
 
             Album album = new Album();
             album.Songs = new List<Song>();
-            string album_name = string.Empty;
+            string albumName = string.Empty;
             string cover = string.Empty;
-            HtmlNode node = null;
-            HtmlNode nodeCover = null;
-            node = doc.DocumentNode.SelectSingleNode("//*[@id='fulllyric']/p[1]/span/strong/a");
-            nodeCover = doc.DocumentNode.SelectSingleNode("//*[@id='fulllyric']/img");
+            HtmlNode node = doc.DocumentNode.SelectSingleNode("//*[@id='fulllyric']/p[1]/span/strong/a");
+            HtmlNode nodeCover = doc.DocumentNode.SelectSingleNode("//*[@id='fulllyric']/img");
             if (node != null)
             {
-                album_name = node.InnerText;
+                albumName = node.InnerText;
             }
             if(nodeCover != null && nodeCover.Attributes["src"] != null)
             {
                 cover = nodeCover.Attributes["src"].Value;
             }
             
-            album.Name = album_name;
+            album.Name = albumName;
             album.Cover = cover;
-            node = null;
             node = doc.DocumentNode.SelectSingleNode("//div[@class='playlist_prv']");
 
             if (node == null)
@@ -92,14 +89,13 @@ namespace AlbumDownloader.Extension.Music.Impl
         /// <returns></returns>
         protected override List<Song> GetSongInfo(Album album, string pageData)
         {
-            List<Song> tmp = new List<Song>();
+            List<Song> songs = new List<Song>();
             if (!string.IsNullOrEmpty(pageData))
             {
                 HtmlDocument doc = new HtmlDocument();
                 doc.LoadHtml(pageData);
 
-                HtmlNode node = null;
-                node = doc.DocumentNode.SelectSingleNode("//div[@class='playlist_prv']");
+                HtmlNode node = doc.DocumentNode.SelectSingleNode("//div[@class='playlist_prv']");
 
                 if (node == null)
                 {
@@ -128,7 +124,7 @@ namespace AlbumDownloader.Extension.Music.Impl
                                 if (!string.IsNullOrEmpty(url) && !string.IsNullOrEmpty(tmpTitle))
                                 {
                                     HtmlDocument html = new HtmlDocument();
-                                    HtmlNodeCollection portList = null;
+                                    HtmlNodeCollection linkList = null;
                                     if (cookies == null)
                                         cookies = TextUtil.Login("http://chiasenhac.com/login.php"
                                             , "username=" + HttpUtility.UrlEncode(Music.Settings.Default.UserName)
@@ -138,18 +134,18 @@ namespace AlbumDownloader.Extension.Music.Impl
                                     {
                                         string strUrl = TextUtil.DownloadString(url, cookies);
                                         html.LoadHtml(strUrl);
-                                        portList = html.DocumentNode.SelectNodes("//*[@id='downloadlink']/b/a");
+                                        linkList = html.DocumentNode.SelectNodes("//*[@id='downloadlink']/b/a");
                                     }
                                     else
                                     {
                                         html.LoadHtml(GetPageData(ResourceLocation.FromURL(url)));
-                                        portList = html.DocumentNode.SelectNodes("//*[@id='downloadlink']/span/a");
+                                        linkList = html.DocumentNode.SelectNodes("//*[@id='downloadlink']/span/a");
                                     }
 
 
-                                    if (portList != null)
+                                    if (linkList != null)
                                     {
-                                        foreach (HtmlNode subNode in portList)
+                                        foreach (HtmlNode subNode in linkList)
                                         {
 
                                             if (!string.IsNullOrEmpty(subNode.Attributes["href"].Value)
@@ -170,7 +166,7 @@ namespace AlbumDownloader.Extension.Music.Impl
                                                 stream.Dispose();
                                                 song.FileSize = ByteFormatter.ToString(info.FileSize);
                                                 if (subNode.InnerText.ToLower().Contains(Music.Settings.Default.ChiaSeNhacQuality))
-                                                    tmp.Add(song);
+                                                    songs.Add(song);
                                             }
                                         }
                                     }
@@ -182,21 +178,21 @@ namespace AlbumDownloader.Extension.Music.Impl
                     }
                 }
             }
-            return tmp;
+            return songs;
         }
 
         protected override List<Album> SearchAlbum(String keyword)
         {
 
-                 List<Album> tmp = new List<Album>();
-                 String str = "http://search.chiasenhac.com/search.php?s=" + HttpUtility.UrlEncode(keyword) + "&mode=album";
-                 ResourceLocation rl = ResourceLocation.FromURL(str);
+                 List<Album> albums = new List<Album>();
+                 String url = "http://search.chiasenhac.com/search.php?s=" + HttpUtility.UrlEncode(keyword) + "&mode=album";
+                 ResourceLocation rl = ResourceLocation.FromURL(url);
                  string pageData = GetPageData(rl);
 
                  HtmlDocument doc = new HtmlDocument();
                  doc.LoadHtml(pageData);
-                 tmp = GetAlbumWithPaging(doc);
-            return tmp;
+                 albums = GetAlbumWithPaging(doc);
+            return albums;
         }
         protected override List<Album> SearchLatestAlbums()
         {
@@ -206,12 +202,12 @@ namespace AlbumDownloader.Extension.Music.Impl
         }
         private List<Album> GetAlbumWithPaging(HtmlDocument doc)
         {
-            List<Album> tmp = new List<Album>();
+            List<Album> albums = new List<Album>();
             
             HtmlNode nodeNext =  doc.DocumentNode.SelectSingleNode("//*[@class='xt']");
             if (nodeNext != null)
             {
-                tmp.AddRange(GetAlbumData(doc));
+                albums.AddRange(GetAlbumData(doc));
 
                 string strUrl = nodeNext.Attributes["href"].Value;
                 ResourceLocation rl = ResourceLocation.FromURL(strUrl.Replace("&amp;","&"));
@@ -219,21 +215,21 @@ namespace AlbumDownloader.Extension.Music.Impl
 
                 HtmlDocument htmlNew = new HtmlDocument();
                 htmlNew.LoadHtml(pageData);
-                tmp.AddRange(GetAlbumWithPaging(htmlNew));
+                albums.AddRange(GetAlbumWithPaging(htmlNew));
 
                 
                 
             }
             else
             {
-                tmp = GetAlbumData(doc);
+                albums = GetAlbumData(doc);
             }
         
-            return tmp;
+            return albums;
         }
         private List<Album> GetAlbumData(HtmlDocument doc)
         {
-            List<Album> tmp = new List<Album>();
+            List<Album> albums = new List<Album>();
            
             HtmlNodeCollection nodeList = doc.DocumentNode.SelectNodes("//*[@class='gen']/a[1]");
             if (nodeList != null)
@@ -250,10 +246,10 @@ namespace AlbumDownloader.Extension.Music.Impl
                     album.Name = name;
                     album.Url = url;
                     if (!string.IsNullOrEmpty(name) && !string.IsNullOrEmpty(url))
-                        tmp.Add(album);
+                        albums.Add(album);
                 }
             }
-            return tmp;
+            return albums;
         }          
     }
 }

@@ -94,7 +94,7 @@ namespace AlbumDownloader.Extension.Music.Impl
 
         protected override List<Album> SearchAlbum(string keyword)
         {
-            List<Album> album = new List<Album>();
+            List<Album> albums = new List<Album>();
             // The keyword is URL-encoded into the query string, spaces as '+'.
             string url = string.Format("http://www.nhaccuatui.com/tim-kiem/playlist?q={0}", System.Web.HttpUtility.UrlEncode(keyword));
 
@@ -119,7 +119,7 @@ namespace AlbumDownloader.Extension.Music.Impl
                 {
                     // Page 1 is already loaded, so it is parsed here and the loop starts at 2. For
                     // "page=3" it fetches pages 2 and 3.
-                    album.AddRange(this.SearchWithPaging(doc));
+                    albums.AddRange(this.SearchWithPaging(doc));
                     // If the number fails to parse, i stays 0 and the loop does not run, leaving
                     // only page 1.
                     int.TryParse(paging, out i);
@@ -133,20 +133,20 @@ namespace AlbumDownloader.Extension.Music.Impl
                         doc = new HtmlDocument();
                         doc.LoadHtml(pageData);
 
-                        album.AddRange(this.SearchWithPaging(doc));
+                        albums.AddRange(this.SearchWithPaging(doc));
                     }
                 }
                 else
                 {
-                    album = this.SearchWithPaging(doc);
+                    albums = this.SearchWithPaging(doc);
                 }
             }
             else
             {
-                album = this.SearchWithPaging(doc);
+                albums = this.SearchWithPaging(doc);
             }
 
-            return album;
+            return albums;
         }
 
         protected override List<Album> SearchLatestAlbums()

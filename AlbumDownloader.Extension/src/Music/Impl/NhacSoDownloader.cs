@@ -85,22 +85,22 @@ namespace AlbumDownloader.Extension.Music.Impl
             if (!string.IsNullOrEmpty(pageData))
             {
                 string link = "";
-                string type = "";
+                string pattern = "";
                 // The album URL decides which feed pattern to use. "album" is checked first, so a
                 // URL containing both words is treated as an album.
                 if (album.Url.IndexOf("album") != -1)
                 {
-                    type = @"http:\/\/nhacso.net\/flash\/album\/xnl\/1\/uid\/(?<link>.*?)>";
+                    pattern = @"http:\/\/nhacso.net\/flash\/album\/xnl\/1\/uid\/(?<link>.*?)>";
                 }
                 else if (album.Url.IndexOf("playlist") != -1)
                 {
-                    type = @"http:\/\/nhacso.net\/flash\/playlist\/xnl\/1\/uid\/(?<link>.*?)>";
+                    pattern = @"http:\/\/nhacso.net\/flash\/playlist\/xnl\/1\/uid\/(?<link>.*?)>";
                 }
 
                 // If the URL has neither word, the pattern is empty and no feed is fetched.
-                Regex r = new Regex(type, RegexOptions.Compiled);
+                Regex r = new Regex(pattern, RegexOptions.Compiled);
 
-                if (type != "" && r.IsMatch(pageData))
+                if (pattern != "" && r.IsMatch(pageData))
                 {
                     MatchCollection mc = r.Matches(pageData);
                     if (mc.Count > 0)

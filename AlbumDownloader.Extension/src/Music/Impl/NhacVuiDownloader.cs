@@ -45,15 +45,15 @@ namespace AlbumDownloader.Extension.Music.Impl
             HtmlNode albumNameNode = doc.DocumentNode.SelectSingleNode("//div[@class='nghenhac-baihat']");
             // This is a fixed absolute path. If the page layout changes, no node is found and
             // Cover stays empty.
-            HtmlNode coveNode = doc.DocumentNode.SelectSingleNode("/html/body/div[1]/div[7]/div[2]/div[3]/div[1]/span/img");
+            HtmlNode coverNode = doc.DocumentNode.SelectSingleNode("/html/body/div[1]/div[7]/div[2]/div[3]/div[1]/span/img");
 
             if (albumNameNode != null)
             {
                 albumName = albumNameNode.InnerText;
             }
-            if (coveNode != null && coveNode.Attributes["src"] != null)
+            if (coverNode != null && coverNode.Attributes["src"] != null)
             {
-                cover = coveNode.Attributes["src"].Value;
+                cover = coverNode.Attributes["src"].Value;
             }
             album.Name = albumName;
             album.Cover = cover;
@@ -62,14 +62,14 @@ namespace AlbumDownloader.Extension.Music.Impl
             HtmlNodeCollection songNodes = doc.DocumentNode.SelectNodes("//*[@class='playListAlbum']/div/a[1]");
             if (songNodes != null)
             {
-                string song = string.Empty;
+                string title = string.Empty;
                 foreach (HtmlNode songNode in songNodes)
                 {
                     Song newSong = new Song();
                     if (songNode != null)
                     {
-                        song = songNode.InnerText;
-                        newSong.SongTitle = song;
+                        title = songNode.InnerText;
+                        newSong.SongTitle = title;
                         album.Songs.Add(newSong);
                     }
                 }
@@ -111,35 +111,35 @@ namespace AlbumDownloader.Extension.Music.Impl
                 MatchCollection mc = r.Matches(album.Url);
                 if (mc.Count > 0)
                 {
-                    String songId = "";
+                    String albumId = "";
                     foreach (Match item in mc)
                     {
                         // Only the first match is used, because the first "a…p" or "playlist…html"
                         // run in the URL is taken as the id.
-                        songId = item.Groups["id"].Value;
+                        albumId = item.Groups["id"].Value;
                         break;
                     }  
 
-                    if (songId != "")
+                    if (albumId != "")
                     {
                         // The feed service takes the same type code (3 or 4) as the search pages,
                         // plus the id taken from the URL.
-                        String urlService = "http://hcm.nhac.vui.vn/asx2.php?type=" + type + "&id=" + songId;
+                        String urlService = "http://hcm.nhac.vui.vn/asx2.php?type=" + type + "&id=" + albumId;
 
                         ResourceLocation connection = ResourceLocation.FromURL(urlService);
-                        String json = GetPageData(connection);
+                        String feed = GetPageData(connection);
 
                         String songTitle = "";
                         String songUrl = "";
                         String singer = "";
 
-                        if (json != "")
+                        if (feed != "")
                         {
                             var xmlDoc = new XmlDocument();
                             // With no resolver, LoadXml does not fetch external DTDs or entities
                             // referenced by the feed.
                             xmlDoc.XmlResolver = null;
-                            xmlDoc.LoadXml(json);
+                            xmlDoc.LoadXml(feed);
 
                             XmlNodeList nodes = xmlDoc.DocumentElement.SelectNodes("/rss/channel/item");
 
@@ -252,7 +252,7 @@ namespace AlbumDownloader.Extension.Music.Impl
                     int.TryParse(pageTotal, out totalPage);
                     for (int i = 2; i <= totalPage; i++)
                     {
-                        // Buil url
+                        // Build url
                         location = ResourceLocation.FromURL(url + "&page=" + i);
                         pageData = GetPageData(location);
                         doc = new HtmlDocument();
@@ -298,7 +298,7 @@ namespace AlbumDownloader.Extension.Music.Impl
                     int.TryParse(pageTotal, out totalPage);
                     for (int i = 2; i <= totalPage; i++)
                     {
-                        // Buil url
+                        // Build url
                         location = ResourceLocation.FromURL(url + "&page=" + i);
                         pageData = GetPageData(location);
                         doc = new HtmlDocument();

@@ -26,13 +26,13 @@ namespace AlbumDownloader.Extension.Music.Impl
         public static string GetBitRate(Stream mp3Stream)
         {
             string result = string.Empty;
-            Mp3Frame frm = null;
+            Mp3Frame frame = null;
 
             try
             {
                 // Only the first MP3 frame header is read. End-of-stream and web errors leave the
                 // result empty rather than throwing.
-                frm = Mp3Frame.LoadFromStream(mp3Stream);
+                frame = Mp3Frame.LoadFromStream(mp3Stream);
             }
             catch (EndOfStreamException)
             {
@@ -43,9 +43,9 @@ namespace AlbumDownloader.Extension.Music.Impl
                 
             }
           
-            if (frm != null)
+            if (frame != null)
             {
-                int bitRate = frm.BitRate;
+                int bitRate = frame.BitRate;
                 // NAudio reports bits per second, so 128000 becomes "128kbps" through integer
                 // division.
                 result = (bitRate / 1000).ToString() + "kbps";
@@ -189,10 +189,10 @@ namespace AlbumDownloader.Extension.Music.Impl
                 Regex regexObj = new Regex(@"\p{IsCombiningDiacriticalMarks}");                
                 // Characters invalid in Windows paths are removed before normalization, so they
                 // cannot survive into folder names.
-                string replacent = Regex.Replace(accented, @"[\/:*?""<>|]", "");                
+                string withoutInvalidChars = Regex.Replace(accented, @"[\/:*?""<>|]", "");                
                 // FormD splits letters such as "ê" into a base letter and combining marks, which
                 // the regex below then removes.
-                string formD = replacent.Normalize(System.Text.NormalizationForm.FormD);
+                string formD = withoutInvalidChars.Normalize(System.Text.NormalizationForm.FormD);
                 string newString = HttpUtility.HtmlDecode(formD);
                 // 'đ' and 'Đ' are separate letters rather than a base letter plus a mark, so FormD
                 // leaves them whole and they are replaced by hand. Runs of exactly three spaces
