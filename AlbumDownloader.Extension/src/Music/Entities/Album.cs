@@ -61,12 +61,12 @@ namespace AlbumDownloader.Extension.Music.Entities
 
         }
 
-        private DateTime _DateCreate;
+        private DateTime _DateCreated;
 
         public DateTime DateCreated
         {
-            get { return _DateCreate; }
-            set { _DateCreate = value; }
+            get { return _DateCreated; }
+            set { _DateCreated = value; }
         }
 
         private DateTime _DateUpdated;

@@ -95,12 +95,12 @@ namespace AlbumDownloader.Extension.Music.Entities
 
         public string Status { get; set; }
 		
-        private DateTime _DateCreate;
+        private DateTime _DateCreated;
 
         public DateTime DateCreated
         {
-            get { return _DateCreate; }
-            set { _DateCreate = value; }
+            get { return _DateCreated; }
+            set { _DateCreated = value; }
         }
 
         private DateTime _DateUpdated;
