@@ -1769,11 +1769,8 @@ namespace AlbumDownloader
                                 bufferedWaveProvider.BufferDuration = TimeSpan.FromSeconds(20);
                             }
 
-                            if (frame != null)
-                            {
-                                int decompressed = decompressor.DecompressFrame(frame, buffer, 0);
-                                bufferedWaveProvider.AddSamples(buffer, 0, decompressed);
-                            }
+                            int decompressed = decompressor.DecompressFrame(frame, buffer, 0);
+                            bufferedWaveProvider.AddSamples(buffer, 0, decompressed);
                         }
                     } while (playbackState != StreamingPlaybackState.Stopped);
                 }
